@@ -68,6 +68,7 @@ public class GarageController : MonoBehaviour
     // Use this for initialization
     void Awake ()
     {
+        gmc = GetComponent<GarageMenuController> ();
     }
 
     void Start ()
@@ -109,6 +110,7 @@ public class GarageController : MonoBehaviour
         if (PlayerPrefs.HasKey ("device_id")) {
             StartCoroutine (sc.SubmitRanking ());
             StartCoroutine (UpdateChallenges ());
+            StartCoroutine (GetGameRequestData ());
         }
     }
 

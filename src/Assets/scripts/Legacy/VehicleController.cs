@@ -135,6 +135,7 @@ public class VehicleController : MonoBehaviour
                 if (_i == 0)
                 {
                     cameras_list[0].SetActive(true);
+                    SetupPP(cameras_list[0]);
                 }
                 else
                 {
@@ -150,11 +151,13 @@ public class VehicleController : MonoBehaviour
 
                         cameras_list[_i].SetActive(false);
                         cameras_list[0].SetActive(true);
+                        SetupPP(cameras_list[0]);
                     }
                     else
                     {
                         cameras_list[_i].SetActive(false);
                         cameras_list[_i + 1].SetActive(true);
+                        SetupPP(cameras_list[_i + 1]);
                     }
                     return;
                 }

@@ -1362,6 +1362,7 @@ public class GarageMenuController : MonoBehaviour
         + PlayerPrefs.GetInt("Super Modified FWD Truck_points")
         + PlayerPrefs.GetInt("Super Semi_points")
         + PlayerPrefs.GetInt("Super Farm_points")
+        + PlayerPrefs.GetInt("Pro Stock_points")
         + PlayerPrefs.GetInt("Super Stock_points")
         + PlayerPrefs.GetInt("Limited Modified_points")
         + PlayerPrefs.GetInt("Mini Modified_points")

@@ -1,0 +1,98 @@
+// The start: loads Garage (or, with the argument Arena, the arena alone in debug) and reads lines, as the player's clicks:
+//   a method name           calls that public parameterless method on an active script, as its button does
+//   <field> <value>         sets the slider or toggle held in that public field
+//   throttle|clutch <0..1>  the pedals of the vehicle being pulled
+//   wait <seconds>          runs frames for that long
+// After each line it runs a frame and prints each label whose text changed, as name: text.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+    static readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string> ();
+
+    public static void Main (string[] args)
+    {
+        Scenes.Start (args.Length > 0 && args [0] == "Arena");
+        Scenes.Step ();
+        PrintLabels ();
+        string line;
+        while (!Engine.quit && (line = Console.ReadLine ()) != null) {
+            string[] words = line.Trim ().Split (' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                continue;
+            if (words.Length == 2 && words [0] == "wait")
+                Scenes.Run (Parse (words [1]));
+            else if (words.Length == 2 && (words [0] == "throttle" || words [0] == "clutch"))
+                Pedal (words [0], Parse (words [1]));
+            else if (words.Length == 2)
+                SetWidget (words [0], words [1]);
+            else
+                Click (words [0]);
+            if (!Engine.quit)
+                Scenes.Step ();
+            PrintLabels ();
+        }
+    }
+
+    static float Parse (string number) { return float.Parse (number, CultureInfo.InvariantCulture); }
+
+    static IEnumerable<MonoBehaviour> Scripts () { return UnityEngine.Object.FindObjectsOfType<MonoBehaviour> (); }
+
+    static void Click (string method)
+    {
+        foreach (MonoBehaviour script in Scripts ()) {
+            MethodInfo m = script.GetType ().GetMethod (method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+            if (m != null) {
+                m.Invoke (script, null);
+                return;
+            }
+        }
+        Console.WriteLine ("no button calls " + method);
+    }
+
+    static void SetWidget (string field_name, string value)
+    {
+        foreach (MonoBehaviour script in Scripts ()) {
+            FieldInfo field = script.GetType ().GetField (field_name, BindingFlags.Public | BindingFlags.Instance);
+            object widget = field == null ? null : field.GetValue (script);
+            if (widget is UISlider) {
+                ((UISlider)widget).value = Parse (value);
+                return;
+            }
+            if (widget is UIToggle) {
+                ((UIToggle)widget).value = bool.Parse (value);
+                return;
+            }
+        }
+        Console.WriteLine ("no slider or toggle " + field_name);
+    }
+
+    static void Pedal (string pedal, float value)
+    {
+        Controller controller = UnityEngine.Object.FindObjectsOfType<Controller> ().FirstOrDefault ();
+        if (controller == null) {
+            Console.WriteLine ("no vehicle is being pulled");
+            return;
+        }
+        AxisCarController acc = controller.vehicle.GetComponent<AxisCarController> ();
+        if (pedal == "throttle")
+            acc.throttleInput = value;
+        else
+            acc.clutchInput = value;
+    }
+
+    static void PrintLabels ()
+    {
+        foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel> ()) {
+            string text = label.text ?? string.Empty, before;
+            if (!shown.TryGetValue (label, out before) ? text.Length > 0 : before != text)
+                Console.WriteLine (label.name + ": " + text.Replace ("\n", " / "));
+            shown [label] = text;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SledController : MonoBehaviour
+{
+    public Transform chain_hitch;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Wheelie : MonoBehaviour
+{
+    public bool force_down;
+}
