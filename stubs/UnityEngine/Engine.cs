@@ -78,7 +78,10 @@ namespace UnityEngine
                     if (Runs (c, true))
                         Call (c, method);
             foreach (KeyValuePair<MonoBehaviour, IEnumerator> co in coroutines.ToList ()) {
-                if (!co.Key || !co.Key.gameObject.activeInHierarchy || !co.Value.MoveNext ())
+                bool more = false;
+                if (co.Key && co.Key.gameObject.activeInHierarchy)
+                    Logged (() => more = co.Value.MoveNext ());
+                if (!more)
                     coroutines.Remove (co);
             }
             foreach (Component c in live)
@@ -114,7 +117,7 @@ namespace UnityEngine
                 MethodInfo m = t.GetMethod (method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 if (m != null) {
                     if (!c.destroyed)
-                        m.Invoke (c, null);
+                        Logged (() => m.Invoke (c, null));
                     return;
                 }
             }
@@ -131,6 +134,17 @@ namespace UnityEngine
                         c.awoken = true;
                         Call (c, "Awake");
                     }
+        }
+
+        // As in Unity, a script's exception is logged and the frame goes on.
+        static void Logged (Action call)
+        {
+            try {
+                call ();
+            } catch (Exception e) {
+                Exception cause = e is TargetInvocationException ? e.InnerException : e;
+                Console.WriteLine ("error: " + cause.GetType ().Name + ": " + cause.Message + "\n" + cause.StackTrace);
+            }
         }
 
         internal static Coroutine StartCoroutine (MonoBehaviour owner, IEnumerator routine)
