@@ -146,7 +146,7 @@ public class ArenaTests : Fresh
         Scenes.Run (3f);
         PullUntilResults (0.8f);
         Assert.All (Results, r => Assert.EndsWith (" FT", r.text));
-        int place = Array.FindIndex (Results, r => r.color == Color.blue) + 1;
+        int place = Array.FindIndex (Results, r => r.color.Equals (Color.blue)) + 1;
         Assert.Equal (Results [place - 1].text, controller.pull_distance.ToString ("f1") + " FT");
         int payout = Mathf.RoundToInt (135 / Mathf.Sqrt (place)), points = Mathf.RoundToInt (5 / Mathf.Sqrt (place));
         Assert.Equal ("$" + payout, controller.payout.text);

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static Vector3 operator * (Vector3 a, float d) { return new Vector3 (a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator * (float d, Vector3 a) { return a * d; }
         public static Vector3 operator / (Vector3 a, float d) { return new Vector3 (a.x / d, a.y / d, a.z / d); }
-        public override string ToString () { return "(" + x.ToString ("F1") + ", " + y.ToString ("F1") + ", " + z.ToString ("F1") + ")"; }
     }
 
     public struct Quaternion
@@ -112,10 +111,6 @@ namespace UnityEngine
         }
 
         public static Color operator * (Color a, Color b) { return new Color (a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-        public static bool operator == (Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
-        public static bool operator != (Color a, Color b) { return !(a == b); }
-        public override bool Equals (object o) { return o is Color && this == (Color)o; }
-        public override int GetHashCode () { return (r, g, b, a).GetHashCode (); }
     }
 
     public static class Mathf

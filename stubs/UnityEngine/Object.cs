@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public static Object Instantiate (Object original) { return Engine.Copy (original); }
         public static T Instantiate<T> (T original) where T : Object { return (T)Engine.Copy (original); }
-        public static void Destroy (Object obj) { Engine.Destroy (obj); }
         public static void DestroyImmediate (Object obj) { Engine.Destroy (obj); }
         public static void DontDestroyOnLoad (Object target)
         {
@@ -43,7 +42,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
-        public GameObject () : this ("New Game Object") { }
         public GameObject (string name)
         {
             this.name = name;
@@ -53,7 +51,6 @@ namespace UnityEngine
                 Engine.scene.Add (this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active_self; } }
         public bool activeInHierarchy { get { return active_self && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -117,11 +114,9 @@ namespace UnityEngine
         internal bool awoken, started;
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T> () { return gameObject.GetComponent<T> (); }
         public T[] GetComponentsInChildren<T> () { return gameObject.GetComponentsInChildren<T> (); }
-        public void SendMessage (string methodName) { gameObject.SendMessage (methodName); }
     }
 
     public class Behaviour : Component
