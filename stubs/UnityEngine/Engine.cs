@@ -44,19 +44,19 @@ namespace UnityEngine
         public static void LoadScene (string name)
         {
             int index = LevelIndex (name);
-            foreach (GameObject go in scene.Where (go => go.transform.parent == null && !go.keep_on_load).ToList ())
+            foreach (GameObject go in Roots ().Where (go => !go.keep_on_load))
                 Destroy (go);
             level = index;
             loading = true;
             try { scenes [index].Value (); } finally { loading = false; }
-            foreach (GameObject go in scene.ToList ())
+            foreach (GameObject go in Roots ())
                 AwakeTree (go);
         }
 
         // Forgets the scene, kept objects included; the assets and scenes stay.
         public static void Reset ()
         {
-            foreach (GameObject go in scene.Where (go => go.transform.parent == null).ToList ())
+            foreach (GameObject go in Roots ())
                 Destroy (go);
             coroutines.Clear ();
             next_level = level = -1;
@@ -99,6 +99,8 @@ namespace UnityEngine
             MonoBehaviour mb = c as MonoBehaviour;
             return mb && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy && (mb.started || !started);
         }
+
+        static List<GameObject> Roots () { return scene.Where (go => go.transform.parent == null).ToList (); }
 
         internal static IEnumerable<GameObject> Live () { return scene.Where (go => go.activeInHierarchy).ToList (); }
 
