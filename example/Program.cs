@@ -3,7 +3,7 @@
 //   <field> <value>         sets the slider or toggle held in that public field
 //   throttle|clutch <0..1>  the pedals of the vehicle being pulled
 //   wait <seconds>          runs frames for that long
-// After each line it runs a frame and prints each label whose text changed, as name: text.
+// After each line it runs a frame and prints each label whose text changed or that was shown again, as name: text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,7 +13,8 @@ using UnityEngine;
 
 public static class Program
 {
-    static readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string> ();
+    // The labels on screen at the last print, and their text.
+    static Dictionary<UILabel, string> shown = new Dictionary<UILabel, string> ();
 
     public static void Main (string[] args)
     {
@@ -86,13 +87,16 @@ public static class Program
             acc.clutchInput = value;
     }
 
+    // A label is printed when its text changed, or when it was hidden and is shown again.
     static void PrintLabels ()
     {
+        Dictionary<UILabel, string> now = new Dictionary<UILabel, string> ();
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel> ()) {
             string text = label.text ?? string.Empty, before;
             if (!shown.TryGetValue (label, out before) ? text.Length > 0 : before != text)
                 Console.WriteLine (label.name + ": " + text.Replace ("\n", " / "));
-            shown [label] = text;
+            now [label] = text;
         }
+        shown = now;
     }
 }

@@ -68,6 +68,7 @@ public static class Scenes
             exhaust.GetComponent<Exhaust> ().turbo_diesel = turbo;
         Child (v, "wheel", typeof (ParticleSystem), typeof (Dirt));
         Blanks (v);
+        Closed (vc.flames);
         return v;
     }
 
@@ -77,9 +78,13 @@ public static class Scenes
         GarageController gc = go.AddComponent<GarageController> ();
         GarageMenuController gmc = go.AddComponent<GarageMenuController> ();
         gc.player_money = 50000;
+        gc.is_google = true;
         gc.scene_controller = scene_controller_prefab;
         gmc.gc = gc;
         Blanks (go);
+        Closed (gmc.arena_loading_screen, gmc.CloudBackupPanel, gmc.hunting_usa_button, gmc.more_fusa_button, gmc.farming_usa_button,
+            gmc.more_husa_button, gmc.PurchasedContainer, gmc.NotPurchasedContainer, gmc.purchase_container_message.gameObject,
+            gmc.new_challenge_label.gameObject, gmc.money_purchased_label.gameObject);
         foreach (GameObject tween in new [] { gmc.mmsa, gmc.vsmha, gmc.mmha, gmc.vsb })
             tween.AddComponent<TweenPosition> ();
         gmc.selected_vehicle_container.AddComponent<TweenAlpha> ();
@@ -120,6 +125,8 @@ public static class Scenes
         GameObject fps = Child (null, "FPS", typeof (UILabel), typeof (FPS));
         foreach (GameObject root in new [] { go, sled, bleachers, controller.arena_camera.gameObject, fans.gameObject, ferris_wheel, fps })
             Blanks (root);
+        Closed (controller.pull_results_menu, controller.BeatChallengeLabel, controller.boost_message1, controller.boost_message2,
+            controller.pulloff_button, controller.challenge_button);
         if (arena_debug) {
             GameObject vehicle = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("Vehicles/Garden/garden_blue"));
             vehicle.name = "garden_blue";
@@ -130,6 +137,13 @@ public static class Scenes
     static void Bind (GameObject toggle, Action action)
     {
         toggle.AddComponent<UIToggle> ().onChange.Add (action);
+    }
+
+    // What a script opens on an event starts closed, as in the scene file.
+    static void Closed (params GameObject[] objects)
+    {
+        foreach (GameObject go in objects)
+            go.SetActive (false);
     }
 
     static GameObject Child (GameObject parent, string name, params Type[] components)

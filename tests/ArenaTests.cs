@@ -130,6 +130,7 @@ public class ArenaTests : Fresh
         Assert.Equal (explosion ? "ENGINE EXPLOSION" : "BROKEN AXLE", controller.message_label.text);
         Assert.InRange (controller.pull_distance, 18.5f * 3.2808f, 21f * 3.2808f);
         Assert.Equal (explosion, controller.vc.explosion);
+        Assert.Equal (explosion, controller.vc.flames.activeSelf);
         Assert.Equal (!explosion, controller.vc.wheelie.force_down);
         Assert.Contains ("sound: explosion", Said);
     }
@@ -141,10 +142,12 @@ public class ArenaTests : Fresh
         PlayerPrefs.SetString ("challenge_4", "Garden|County|120");
         PlayerPrefs.SetInt ("player_money", 100);
         Open (true);
-        controller.BeatChallengeLabel.SetActive (false);
+        Assert.False (controller.pull_results_menu.activeSelf);
+        Assert.False (controller.BeatChallengeLabel.activeSelf);
         controller.PullButton ();
         Scenes.Run (3f);
         PullUntilResults (0.8f);
+        Assert.True (controller.pull_results_menu.activeSelf);
         Assert.All (Results, r => Assert.EndsWith (" FT", r.text));
         int place = Array.FindIndex (Results, r => r.color.Equals (Color.blue)) + 1;
         Assert.Equal (Results [place - 1].text, controller.pull_distance.ToString ("f1") + " FT");

@@ -82,8 +82,13 @@ public class GarageTests : Fresh
         Open ();
         gmc.SelectClassSuperSemi ();
         gmc.SelectVehiclePeterbilt379 ();
+        Assert.False (gmc.purchase_container_message.gameObject.activeSelf);
         gmc.PurchaseVehicle ();
         Assert.Equal ("Not Enough Money", gmc.purchase_container_message.text);
+        Scenes.Run (3.5f);
+        Assert.False (gmc.purchase_container_message.gameObject.activeSelf);
+        gmc.PurchaseVehicle ();
+        Assert.True (gmc.purchase_container_message.gameObject.activeSelf);
         Assert.Equal (50000, gc.player_money);
         Assert.False (gc.VehicleOwned ("Peterbilt379"));
     }
@@ -176,6 +181,7 @@ public class GarageTests : Fresh
         Open ();
         gmc.SelectClassGardenTractor ();
         gmc.SelectVehiclegarden_blue ();
+        Assert.False (gmc.arena_loading_screen.activeSelf);
         gmc.SelectState ();
         Assert.True (gmc.arena_loading_screen.activeSelf);
         Steps (2);
@@ -235,11 +241,13 @@ public class GarageTests : Fresh
         gmc.WebsiteButton ();
         gmc.GooglePlayButton ();
         gmc.FUSAButton ();
+        gc.is_google = false;
         gc.is_apple = true;
         gmc.AppleButton ();
         gmc.FUSAButton ();
         Assert.Contains ("open url: http://www.pullinggames.example", Said);
-        Assert.Contains ("open url: http://play.google.com/store/apps/developer?id=Ralverio+Games+LLC", Said);
+        Assert.Contains ("open url: market://search?q=pub:Ralverio Games LLC", Said);
+        Assert.Contains ("open url: market://details?id=com.fenmedex.farmingusa2", Said);
         Assert.Contains ("open url: itms-apps://itunes.apple.com/us/artist/id785904638", Said);
         Assert.Single (Said.Split ('\n'), l => l.StartsWith ("open url: itms-apps://itunes.apple.com/us/app/"));
     }
@@ -285,6 +293,8 @@ public class GarageTests : Fresh
         Saved (7000, "JD3650");
         PlayerPrefs.SetInt ("Super Farm_points", 80);
         Open ();
+        Assert.False (gmc.CloudBackupPanel.activeSelf);
+        gmc.CloudBackupPanelButton ();
         gmc.CloudBackupSignInOutButton ();
         Scenes.Step ();
         Assert.True (gmc.cloud_restore_button.activeSelf);
@@ -317,6 +327,7 @@ public class GarageTests : Fresh
     {
         Open ();
         Assert.Equal ("http://www.game-studio.example/huntingusa", gc.huntingusa_url);
+        Assert.Equal (2, new [] { gmc.hunting_usa_button, gmc.more_fusa_button, gmc.farming_usa_button, gmc.more_husa_button }.Count (b => b.activeSelf));
         gmc.HUSAButton ();
         Assert.Contains ("open url: http://www.game-studio.example/huntingusa", Said);
     }
