@@ -3,7 +3,8 @@
 //   <field> <value>         sets the slider or toggle held in that public field
 //   throttle|clutch <0..1>  the pedals of the vehicle being pulled
 //   wait <seconds>          runs frames for that long
-// After each line it runs a frame and prints each label whose text changed or that was shown again, as name: text.
+// After each line it runs a frame, and more until the scripts a load woke have started, as a click comes frames after a load,
+// then prints each label whose text changed or that was shown again, as name: text. A script's exception is logged, as a frame's.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +20,7 @@ public static class Program
     public static void Main (string[] args)
     {
         Scenes.Start (args.Length > 0 && args [0] == "Arena");
-        Scenes.Step ();
+        Frames ();
         PrintLabels ();
         string line;
         while (!Engine.quit && (line = Console.ReadLine ()) != null) {
@@ -35,9 +36,16 @@ public static class Program
             else
                 Click (words [0]);
             if (!Engine.quit)
-                Scenes.Step ();
+                Frames ();
             PrintLabels ();
         }
+    }
+
+    static void Frames ()
+    {
+        do
+            Scenes.Step ();
+        while (!Engine.quit && Engine.starting);
     }
 
     static float Parse (string number) { return float.Parse (number, CultureInfo.InvariantCulture); }
@@ -49,7 +57,7 @@ public static class Program
         foreach (MonoBehaviour script in Scripts ()) {
             MethodInfo m = script.GetType ().GetMethod (method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
             if (m != null) {
-                m.Invoke (script, null);
+                Engine.Logged (() => m.Invoke (script, null));
                 return;
             }
         }

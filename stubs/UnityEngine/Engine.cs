@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: scenes, assets, Awake/Start/Update, coroutines and Instantiate.
-// The part the example uses in Unity's place: AddScene, AddAsset, BuildAssets, LoadScene, Frame, Reset.
+// The part the example uses in Unity's place: AddScene, AddAsset, BuildAssets, LoadScene, Frame, Reset, starting, Logged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -100,6 +100,9 @@ namespace UnityEngine
             return mb && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy && (mb.started || !started);
         }
 
+        // Whether a live script has woken and not started yet, as a loaded scene's and what its Start instantiates.
+        public static bool starting { get { return Live ().SelectMany (go => go.components).Any (c => Runs (c, false) && !c.started); } }
+
         static List<GameObject> Roots () { return scene.Where (go => go.transform.parent == null).ToList (); }
 
         internal static IEnumerable<GameObject> Live () { return scene.Where (go => go.activeInHierarchy).ToList (); }
@@ -139,7 +142,7 @@ namespace UnityEngine
         }
 
         // As in Unity, a script's exception is logged and the frame goes on.
-        static void Logged (Action call)
+        public static void Logged (Action call)
         {
             try {
                 call ();
