@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             List<Component> live = Live ().SelectMany (go => go.components).ToList ();
             foreach (Component c in live)
-                if (Runs (c, false) && !c.started) {
+                if (Unstarted (c)) {
                     c.started = true;
                     Call (c, "Start");
                 }
@@ -100,8 +100,10 @@ namespace UnityEngine
             return mb && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy && (mb.started || !started);
         }
 
+        static bool Unstarted (Component c) { return Runs (c, false) && !c.started; }
+
         // Whether a live script has woken and not started yet, as a loaded scene's and what its Start instantiates.
-        public static bool starting { get { return Live ().SelectMany (go => go.components).Any (c => Runs (c, false) && !c.started); } }
+        public static bool starting { get { return Live ().SelectMany (go => go.components).Any (Unstarted); } }
 
         static List<GameObject> Roots () { return scene.Where (go => go.transform.parent == null).ToList (); }
 
