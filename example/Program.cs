@@ -4,7 +4,8 @@
 //   throttle|clutch <0..1>  the pedals of the vehicle being pulled
 //   wait <seconds>          runs frames for that long
 // After each line it runs a frame, and more until the scripts a load woke have started, as a click comes frames after a load,
-// then prints each label whose text changed or that was shown again, as name: text. A script's exception is logged, as a frame's.
+// then prints each label whose text changed or that was shown again, as name: text. A script's exception is logged, as a frame's;
+// a value that is not a number (or true/false for a toggle) is reported and the line skipped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,14 +28,18 @@ public static class Program
             string[] words = line.Trim ().Split (' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 continue;
-            if (words.Length == 2 && words [0] == "wait")
-                Scenes.Run (Parse (words [1]));
-            else if (words.Length == 2 && (words [0] == "throttle" || words [0] == "clutch"))
-                Pedal (words [0], Parse (words [1]));
-            else if (words.Length == 2)
-                SetWidget (words [0], words [1]);
-            else
-                Click (words [0]);
+            try {
+                if (words.Length == 2 && words [0] == "wait")
+                    Scenes.Run (Parse (words [1]));
+                else if (words.Length == 2 && (words [0] == "throttle" || words [0] == "clutch"))
+                    Pedal (words [0], Parse (words [1]));
+                else if (words.Length == 2)
+                    SetWidget (words [0], words [1]);
+                else
+                    Click (words [0]);
+            } catch (FormatException) {
+                Console.WriteLine ("not a value: " + words [1]);
+            }
             if (!Engine.quit)
                 Frames ();
             PrintLabels ();

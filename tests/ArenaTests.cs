@@ -107,6 +107,23 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
+    public void LettingOffBothPedalsWhileStartingEndsThePullAfterThreeSeconds ()
+    {
+        Open (true);
+        controller.PullButton ();
+        Scenes.Run (3f);
+        Pedals.throttleInput = 1f;
+        Pedals.clutchInput = 0.9f;
+        while (controller.pulling_status == Controller.Pull_Statuses.idle)
+            Scenes.Step ();
+        Assert.Equal (Controller.Pull_Statuses.starting, controller.pulling_status);
+        Pedals.throttleInput = 0f;
+        Pedals.clutchInput = 0.7f;
+        Scenes.Run (4f);
+        Assert.Equal (Controller.Pull_Statuses.finished, controller.pulling_status);
+    }
+
+    [Fact]
     public void DumpingTheClutchAtHalfThrottleBuildsNoBoost ()
     {
         Open (true);

@@ -140,6 +140,7 @@ public class GarageTests : Fresh
 
     [Theory]
     [InlineData ("LM_turbine", "engine_compressor_label", "nozzles_label", "engine_rods_label")]
+    [InlineData ("MM_turbine", "engine_compressor_label", "nozzles_label", "engine_rods_label")]
     [InlineData ("LM_allison", "sc_manifold_label", "sparkplugs_label", "turbo_blades_label")]
     [InlineData ("garden_blue", "turbo_blades_label", "injectors_label", "sc_manifold_label")]
     [InlineData ("Chevy1979FWD", "FILabel", "sparkplugs_label", "FISwitcher")]
@@ -274,7 +275,7 @@ public class GarageTests : Fresh
     public void G13_ChallengesAreReceivedAndStaleCompletionsDropped ()
     {
         Saved (50000);
-        PlayerPrefs.SetString ("challenge_completed_ids", "2|9");
+        PlayerPrefs.SetString ("challenge_completed_ids", "2|9|19");
         PlayerPrefs.SetString ("challenge_9", "Garden|State|100");
         Open ();
         Scenes.Step ();

@@ -226,10 +226,11 @@ public class Controller:MonoBehaviour{
 		pulloff_round = sc.pulloff_round;
 		
 		if(!pulloff_round){
-			day_lm = new System.Random().Next(100)%2==0;
+			System.Random random = new System.Random();
+			day_lm = random.Next(100)%2==0;
 			sc.day_lm = day_lm;
 			
-			track_is_wet = (new System.Random().Next(100)%2==0);
+			track_is_wet = (random.Next(100)%2==0);
 			sc.track_is_wet = track_is_wet;
 		}
 		
@@ -377,7 +378,7 @@ public class Controller:MonoBehaviour{
 	
 	void Update(){
 		
-		real_deltatime = DateTime.Now.Subtract(last_dt).Milliseconds/1000f;
+		real_deltatime = (float)DateTime.Now.Subtract(last_dt).TotalSeconds;
 		last_dt = DateTime.Now;
 		
 		tdt = Time.smoothDeltaTime;
@@ -497,7 +498,7 @@ public class Controller:MonoBehaviour{
 		}
 		
 		if(pulling_status == Pull_Statuses.starting || pulling_status == Pull_Statuses.pulling){
-			if(Physics.Raycast(new Vector3(4.8f,1.0f,0),Vector3.forward,90f,~LayerMask.NameToLayer("VehicleLayer")) || Physics.Raycast(new Vector3(-4.8f,1.0f,0),Vector3.forward,90f,~LayerMask.NameToLayer("VehicleLayer"))){
+			if(Physics.Raycast(new Vector3(4.8f,1.0f,0),Vector3.forward,90f,~(1<<LayerMask.NameToLayer("VehicleLayer"))) || Physics.Raycast(new Vector3(-4.8f,1.0f,0),Vector3.forward,90f,~(1<<LayerMask.NameToLayer("VehicleLayer")))){
 				
 				Debug.Log("OOB!");
 								

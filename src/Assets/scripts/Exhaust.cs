@@ -18,6 +18,7 @@ public class Exhaust : MonoBehaviour {
 	public Color StartColor;
 	public Color Endcolor;
 	private Color particleColor; 
+	private float lit_alpha;
 	
 	private float progress;
 	private float timer;
@@ -29,6 +30,7 @@ public class Exhaust : MonoBehaviour {
 	void Start () {
 		orig_rot = transform.rotation;
 		PS = GetComponent<ParticleSystem>();
+		lit_alpha = PS.startColor.a;
 		DTS = transform.parent.root.GetComponent<Drivetrain>();
 		
 		if(Random.Range(0.0f,1.0f)<0.1f){
@@ -93,6 +95,10 @@ public class Exhaust : MonoBehaviour {
 						particleColor.a = 0.01f;
 						PS.startColor = particleColor;
 					}
+				}else if(PS.startColor.a==0.01f){
+					particleColor = PS.startColor;
+					particleColor.a = lit_alpha;
+					PS.startColor = particleColor;
 				}
 			}
 			if(DTS.rpm/DTS.maxRPM>0.25f){

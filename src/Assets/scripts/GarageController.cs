@@ -517,8 +517,8 @@ public class GarageController : MonoBehaviour
             string ccids = PlayerPrefs.GetString ("challenge_completed_ids");
             string[] split_challenge_completed_ids = ccids.Split (seps);
             foreach (string challenge_completed_id in split_challenge_completed_ids) {
-                if (!search_string.Contains (challenge_completed_id)) {
-                    ccids = ccids.Replace (challenge_completed_id, string.Empty);
+                if (Array.IndexOf (search_string.Split (seps), challenge_completed_id) < 0) {
+                    ccids = ("|" + ccids + "|").Replace ("|" + challenge_completed_id + "|", "|");
                     ccids = ccids.Replace ("||", "|");
                     ccids = ccids.Trim (new char[]{ '|' });
                     if (PlayerPrefs.HasKey ("challenge_" + challenge_completed_id)) {

@@ -79,6 +79,7 @@ public class VehicleController : MonoBehaviour
         }
         else if (controller.pulling_status == Controller.Pull_Statuses.starting  && acc.throttleInput < 0.25 && acc.clutchInput < 0.75f)
         {
+            throttle_timer += Time.deltaTime;
             if (throttle_timer > 3.0f)
             {
                 controller.pulling_status = Controller.Pull_Statuses.finished;

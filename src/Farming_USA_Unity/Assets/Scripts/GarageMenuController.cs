@@ -1414,7 +1414,8 @@ public class GarageMenuController : MonoBehaviour
     {
         turbine_vehicles = new List<string> {
             "LM_turbine",
-            "UM_turbine"
+            "UM_turbine",
+            "MM_turbine"
         };
         turbo_vehicles = new List<string> {
             "DodgeRam",
@@ -1489,8 +1490,7 @@ public class GarageMenuController : MonoBehaviour
             "Dodge1974FWD",
             "Ford1972FWD",
             "LM_r3350",
-            "twd_tbucket_pw",
-            "MM_turbine"
+            "twd_tbucket_pw"
         };
         music_slider.value = gc.garage_music.volume;
         sound_slider.value = AudioListener.volume;
