@@ -114,7 +114,7 @@ public class ArenaTests : Fresh
         Scenes.Run (3f);
         Pedals.throttleInput = 1f;
         Pedals.clutchInput = 0.9f;
-        while (controller.pulling_status == Controller.Pull_Statuses.idle)
+        for (float t = 0f; t < 10f && controller.pulling_status == Controller.Pull_Statuses.idle; t += Time.deltaTime)
             Scenes.Step ();
         Assert.Equal (Controller.Pull_Statuses.starting, controller.pulling_status);
         Pedals.throttleInput = 0f;

@@ -516,8 +516,9 @@ public class GarageController : MonoBehaviour
 
             string ccids = PlayerPrefs.GetString ("challenge_completed_ids");
             string[] split_challenge_completed_ids = ccids.Split (seps);
+            string[] split_challenge_ids = search_string.Split (seps);
             foreach (string challenge_completed_id in split_challenge_completed_ids) {
-                if (Array.IndexOf (search_string.Split (seps), challenge_completed_id) < 0) {
+                if (Array.IndexOf (split_challenge_ids, challenge_completed_id) < 0) {
                     ccids = ("|" + ccids + "|").Replace ("|" + challenge_completed_id + "|", "|");
                     ccids = ccids.Replace ("||", "|");
                     ccids = ccids.Trim (new char[]{ '|' });
