@@ -150,7 +150,7 @@ public class GarageMenuController : MonoBehaviour
 
     public void ShowMessage(UILabel label, string text, float time_to_show)
     {
-        message_timer = 0f - time_to_show;
+        message_timer = -time_to_show;
         label.text = text;
         active_message = label;
         active_message.gameObject.SetActive(true);
@@ -190,41 +190,41 @@ public class GarageMenuController : MonoBehaviour
     }
     public void SelectCounty()
     {
-        gc.chosen_competition_level = ("County");
+        gc.chosen_competition_level = "County";
         arena_loading_screen.SetActive(true);
         gc.StartPull();
     }
     public void SelectState()
     {
-        gc.chosen_competition_level = ("State");
+        gc.chosen_competition_level = "State";
         arena_loading_screen.SetActive(true);
         gc.StartPull();
     }
     public void SelectRegional()
     {
-        gc.chosen_competition_level = ("Regional");
+        gc.chosen_competition_level = "Regional";
         arena_loading_screen.SetActive(true);
         gc.StartPull();
     }
     public void SelectNational()
     {
-        gc.chosen_competition_level = ("National");
+        gc.chosen_competition_level = "National";
         arena_loading_screen.SetActive(true);
         gc.StartPull();
     }
     public void SelectGrandNational()
     {
-        gc.chosen_competition_level = ("Grand National");
+        gc.chosen_competition_level = "Grand National";
         arena_loading_screen.SetActive(true);
         gc.StartPull();
     }
     public void CompetitionLevelCompute()
     {
-        class_points.text = ("Class Points \n" + GetClassPoints());
-        state_points.text = ((50 - GetClassPoints()) + " Points Required");
-        regional_points.text = ((200 - GetClassPoints()) + " Points Required");
-        national_points.text = ((500 - GetClassPoints()) + " Points Required");
-        grand_national_points.text = ((1000 - GetClassPoints()) + " Points Required");
+        class_points.text = "Class Points \n" + GetClassPoints();
+        state_points.text = (50 - GetClassPoints()) + " Points Required";
+        regional_points.text = (200 - GetClassPoints()) + " Points Required";
+        national_points.text = (500 - GetClassPoints()) + " Points Required";
+        grand_national_points.text = (1000 - GetClassPoints()) + " Points Required";
         state_points.gameObject.SetActive(true);
         regional_points.gameObject.SetActive(true);
         national_points.gameObject.SetActive(true);
@@ -366,126 +366,126 @@ public class GarageMenuController : MonoBehaviour
     public void SelectVehicleDodgeRam()
     {
         vehicle_name.text = "White Horse";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Work Stock Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Work Stock Truck").ToString("#,##0");
         gc.chosen_vehicle = "DodgeRam";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleDuramax_Dually()
     {
         vehicle_name.text = "Red Stallion";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Work Stock Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Work Stock Truck").ToString("#,##0");
         gc.chosen_vehicle = "Duramax_Dually";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleFordF350()
     {
         vehicle_name.text = "Blue Ox";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Work Stock Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Work Stock Truck").ToString("#,##0");
         gc.chosen_vehicle = "FordF350";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleDodgeRam_SS()
     {
         vehicle_name.text = "Hot Ram";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Stock Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Stock Truck").ToString("#,##0");
         gc.chosen_vehicle = "DodgeRam_SS";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleDuramax_Dually_SS()
     {
         vehicle_name.text = "Black Heat";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Stock Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Stock Truck").ToString("#,##0");
         gc.chosen_vehicle = "Duramax_Dually_SS";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleFordF350_SS()
     {
         vehicle_name.text = "Purple Lightning";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Stock Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Stock Truck").ToString("#,##0");
         gc.chosen_vehicle = "FordF350_SS";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleMidnightGambler()
     {
         vehicle_name.text = "Midnight Gambler";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "MidnightGambler";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleHogWild()
     {
         vehicle_name.text = "Hog Wild";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "HogWild";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicletwd_tbucket()
     {
         vehicle_name.text = "Mr T Bucket";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "twd_tbucket";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicletwd_tbucket_pw()
     {
         vehicle_name.text = "Pretty Wicked";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("TWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "twd_tbucket_pw";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleChevy1979FWD()
     {
         vehicle_name.text = "Money Winner";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Modified FWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Modified FWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "Chevy1979FWD";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleDodge1974FWD()
     {
         vehicle_name.text = "Super Charged";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Modified FWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Modified FWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "Dodge1974FWD";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleFord1972FWD()
     {
         vehicle_name.text = "Silver Rocket";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Modified FWD Truck").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Modified FWD Truck").ToString("#,##0");
         gc.chosen_vehicle = "Ford1972FWD";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehiclePeterbilt379()
     {
         vehicle_name.text = "Powerplant";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Semi").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Semi").ToString("#,##0");
         gc.chosen_vehicle = "Peterbilt379";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleKenworthK100()
     {
         vehicle_name.text = "Midwest Monster";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Semi").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Semi").ToString("#,##0");
         gc.chosen_vehicle = "KenworthK100";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleMackSemi()
     {
         vehicle_name.text = "Blue Giant";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Semi").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Semi").ToString("#,##0");
         gc.chosen_vehicle = "MackSemi";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleIH1066()
     {
         vehicle_name.text = "The Harvester";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Farm").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Farm").ToString("#,##0");
         gc.chosen_vehicle = "IH1066";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleJD3650()
     {
         vehicle_name.text = "Big Buck";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Farm").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Farm").ToString("#,##0");
         gc.chosen_vehicle = "JD3650";
         ChooseSelectedVehicleContainer();
     }
@@ -493,77 +493,77 @@ public class GarageMenuController : MonoBehaviour
     public void SelectVehicleFord8000()
     {
         vehicle_name.text = "Papa Smurf";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Farm").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Farm").ToString("#,##0");
         gc.chosen_vehicle = "Ford8000";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehiclePS_Xtreme()
     {
         vehicle_name.text = "Xtreme";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Pro Stock").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Pro Stock").ToString("#,##0");
         gc.chosen_vehicle = "PS_Xtreme";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehiclePS_Remedy()
     {
         vehicle_name.text = "Remedy";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Pro Stock").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Pro Stock").ToString("#,##0");
         gc.chosen_vehicle = "PS_Remedy";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehiclePS_Rocky()
     {
         vehicle_name.text = "Rocky";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Pro Stock").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Pro Stock").ToString("#,##0");
         gc.chosen_vehicle = "PS_Rocky";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleJD7280()
     {
         vehicle_name.text = "Smoker";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Stock").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Stock").ToString("#,##0");
         gc.chosen_vehicle = "JD7280";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleCase275()
     {
         vehicle_name.text = "Deer Chaser";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Stock").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Stock").ToString("#,##0");
         gc.chosen_vehicle = "Case275";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleNH120()
     {
         vehicle_name.text = "Blue Streak";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Super Stock").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Super Stock").ToString("#,##0");
         gc.chosen_vehicle = "NH120";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleLM_allison()
     {
         vehicle_name.text = "Air Strike";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0");
         gc.chosen_vehicle = "LM_allison";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleLM_v8()
     {
         vehicle_name.text = "Burning Flame";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0");
         gc.chosen_vehicle = "LM_v8";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleLM_turbine()
     {
         vehicle_name.text = "Wild Lizard";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0");
         gc.chosen_vehicle = "LM_turbine";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleLM_r3350()
     {
         vehicle_name.text = "Super Fortress";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Limited Modified").ToString("#,##0");
         gc.chosen_vehicle = "LM_r3350";
         ChooseSelectedVehicleContainer();
     }
@@ -571,21 +571,21 @@ public class GarageMenuController : MonoBehaviour
     public void SelectVehicleUM_allison()
     {
         vehicle_name.text = "Blue Lightning";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Unlimited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Unlimited Modified").ToString("#,##0");
         gc.chosen_vehicle = "UM_allison";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleUM_v8()
     {
         vehicle_name.text = "Red Hot Fire";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Unlimited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Unlimited Modified").ToString("#,##0");
         gc.chosen_vehicle = "UM_v8";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleUM_turbine()
     {
         vehicle_name.text = "Green Dragon";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Unlimited Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Unlimited Modified").ToString("#,##0");
         gc.chosen_vehicle = "UM_turbine";
         ChooseSelectedVehicleContainer();
     }
@@ -593,21 +593,21 @@ public class GarageMenuController : MonoBehaviour
     public void SelectVehicleMM_allison()
     {
         vehicle_name.text = "Wild Lightning";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Mini Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Mini Modified").ToString("#,##0");
         gc.chosen_vehicle = "MM_allison";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleMM_v8()
     {
         vehicle_name.text = "Burning Embers";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Mini Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Mini Modified").ToString("#,##0");
         gc.chosen_vehicle = "MM_v8";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehicleMM_turbine()
     {
         vehicle_name.text = "Green Wyvern";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Mini Modified").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Mini Modified").ToString("#,##0");
         gc.chosen_vehicle = "MM_turbine";
         ChooseSelectedVehicleContainer();
     }
@@ -615,21 +615,21 @@ public class GarageMenuController : MonoBehaviour
     public void SelectVehiclegarden_blue()
     {
         vehicle_name.text = "Baby Blue";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Garden").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Garden").ToString("#,##0");
         gc.chosen_vehicle = "garden_blue";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehiclegarden_red()
     {
         vehicle_name.text = "Mini Harvester";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Garden").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Garden").ToString("#,##0");
         gc.chosen_vehicle = "garden_red";
         ChooseSelectedVehicleContainer();
     }
     public void SelectVehiclegarden_green()
     {
         vehicle_name.text = "Mini Smoker";
-        purchase_price.text = ("$" + gc.GetVehiclePrice("Garden").ToString("#,##0"));
+        purchase_price.text = "$" + gc.GetVehiclePrice("Garden").ToString("#,##0");
         gc.chosen_vehicle = "garden_green";
         ChooseSelectedVehicleContainer();
     }
@@ -1368,9 +1368,9 @@ public class GarageMenuController : MonoBehaviour
         + PlayerPrefs.GetInt("Mini Modified_points")
         + PlayerPrefs.GetInt("Unlimited Modified_points")
         + PlayerPrefs.GetInt("Garden_points");
-        rank_players.text = (PlayerPrefs.GetInt("total_players").ToString() + " Ranked Players");
-        rank_value.text = (total_points.ToString() + "\n" + PlayerPrefs.GetInt("feet_pulled").ToString() + "\n" + PlayerPrefs.GetInt("avg_pull").ToString());
-        rank_pos.text = (PlayerPrefs.GetInt("total_points_rank").ToString() + "\n" + PlayerPrefs.GetInt("feet_pulled_rank").ToString() + "\n" + PlayerPrefs.GetInt("avg_pull_rank").ToString());
+        rank_players.text = PlayerPrefs.GetInt("total_players").ToString() + " Ranked Players";
+        rank_value.text = total_points.ToString() + "\n" + PlayerPrefs.GetInt("feet_pulled").ToString() + "\n" + PlayerPrefs.GetInt("avg_pull").ToString();
+        rank_pos.text = PlayerPrefs.GetInt("total_points_rank").ToString() + "\n" + PlayerPrefs.GetInt("feet_pulled_rank").ToString() + "\n" + PlayerPrefs.GetInt("avg_pull_rank").ToString();
     }
 
     //CLOUD BACKUP STUFF
@@ -1539,7 +1539,7 @@ public class GarageMenuController : MonoBehaviour
             vsmha.GetComponent<TweenPosition>().Toggle();
             mmha.GetComponent<TweenPosition>().Toggle();
             vsb.GetComponent<TweenPosition>().Toggle();
-            purchase_price.text = ("$" + gc.GetVehiclePrice(gc.chosen_class).ToString("#,##0"));
+            purchase_price.text = "$" + gc.GetVehiclePrice(gc.chosen_class).ToString("#,##0");
             selected_vehicle_container.GetComponent<TweenAlpha>().Toggle();
             if (string.Equals(gc.chosen_class, "Work Stock Truck"))
             {
@@ -1608,7 +1608,7 @@ public class GarageMenuController : MonoBehaviour
         }
         else
         {
-            device_id_label.text = ("Your ID: " + device_id);
+            device_id_label.text = "Your ID: " + device_id;
         }
         money_label.text = "$" + gc.player_money.ToString("#,##0");
 
@@ -1618,7 +1618,7 @@ public class GarageMenuController : MonoBehaviour
             cloud_status_label.SetActive(CloudOnce.Cloud.IsSignedIn);
             cloud_restore_button.SetActive(CloudOnce.Cloud.IsSignedIn && gc.sc.cloud_loaded);
             cloud_backup_button.SetActive(CloudOnce.Cloud.IsSignedIn);
-            cloud_signinout_label.text = (CloudOnce.Cloud.IsSignedIn ? "Sign out" : "Sign in");
+            cloud_signinout_label.text = CloudOnce.Cloud.IsSignedIn ? "Sign out" : "Sign in";
         }
 
         message_timer += Time.deltaTime;
