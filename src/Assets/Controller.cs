@@ -230,7 +230,7 @@ public class Controller:MonoBehaviour{
 			day_lm = random.Next(100)%2==0;
 			sc.day_lm = day_lm;
 			
-			track_is_wet = (random.Next(100)%2==0);
+			track_is_wet = random.Next(100)%2==0;
 			sc.track_is_wet = track_is_wet;
 		}
 		
@@ -387,7 +387,7 @@ public class Controller:MonoBehaviour{
 		
 		if(ft_label_timer>0.1f){
 			ft_label_timer = 0;
-			feet_label.text = ((sled.position.z*3.2808f).ToString("F1") + " FT");
+			feet_label.text = (sled.position.z*3.2808f).ToString("F1") + " FT";
 		}
 		
 		stats.text = "RPM: "+dt.rpm.ToString("F0")+"\nMPH: "+Mathf.Abs(dt.velo*2.237f).ToString("F0")+"\nTMP: "+dt.engine_temp.ToString("F0")+"\nPSI: "+dt.turbo_psi.ToString("F0");
@@ -434,7 +434,7 @@ public class Controller:MonoBehaviour{
 		
 		if(pulling_status == Pull_Statuses.pulling){
 			
-			if(((num1!=0)) && Math.Abs(dt.velo) > 3){
+			if(num1!=0 && Math.Abs(dt.velo) > 3){
 				num2 = num1*UnityEngine.Random.Range(0.0f,max_lateral_force);
 			}
 			
@@ -645,12 +645,10 @@ public class Controller:MonoBehaviour{
 		
 		pulling_interface.SetActive(false);
 		
-		var tracker = new List<float>();
-		var tracker2 = new List<float>();
+		var place_results = new List<float>();
+		var pulloff_results = new List<float>();
 		
-		float difficulty_multiplier = 1.0f;
-		
-		difficulty_multiplier = difficulty_multipliers[sc.competition_level];
+		float difficulty_multiplier = difficulty_multipliers[sc.competition_level];
 		
 		// Edit Player Stats!!
 		
@@ -677,14 +675,14 @@ public class Controller:MonoBehaviour{
 		}
 		
 		if(pulloff_round){
-			tracker = sc.place_results;
+			place_results = sc.place_results;
 			
-			for(int i=0,j=(6-tracker.Count-1);i<j;i++){
+			for(int i=0,j=(6-place_results.Count-1);i<j;i++){
 				var temp = Mathf.Clamp(UnityEngine.Random.Range(0f,250f)*UnityEngine.Random.Range(1.0f,2.0f)*difficulty_multiplier,0,UnityEngine.Random.Range(320f,325f));
-				tracker2.Add(temp);
+				pulloff_results.Add(temp);
 			}
 			
-			tracker2.Add(pull_distance);
+			pulloff_results.Add(pull_distance);
 		}
 		
 		else{
@@ -692,35 +690,35 @@ public class Controller:MonoBehaviour{
 			for(int i=0;i<5;i++){
 				var temp = Mathf.Clamp(UnityEngine.Random.Range(0f,250f)*UnityEngine.Random.Range(1.0f,2.0f)*difficulty_multiplier,0,UnityEngine.Random.Range(320f,325f));
 				if(temp >= 300){
-					tracker2.Add(temp);
+					pulloff_results.Add(temp);
 				}
 				
 				else{
-					tracker.Add(temp);
+					place_results.Add(temp);
 				}
 			}
 			
 			if(pull_distance >= 300f){
-				tracker2.Add(pull_distance);
+				pulloff_results.Add(pull_distance);
 			}
 			
 			else{
-				tracker.Add(pull_distance);
+				place_results.Add(pull_distance);
 			}
 		}
 		
-		tracker.Sort();
-		tracker.Reverse();
+		place_results.Sort();
+		place_results.Reverse();
 		
-		tracker2.Sort();
-		tracker2.Reverse();
+		pulloff_results.Sort();
+		pulloff_results.Reverse();
 		
 		int result_number=0;
 		
-		for(int i=0;i<tracker2.Count;i++){
+		for(int i=0;i<pulloff_results.Count;i++){
 			if(i==0){
 				
-				if(tracker2[i]==pull_distance){
+				if(pulloff_results[i]==pull_distance){
 					results1.color = Color.blue;
 					results1.effectColor = Color.white;
 				}
@@ -730,12 +728,12 @@ public class Controller:MonoBehaviour{
 					results1.effectColor = Color.black;
 				}
 				
-				results1.text = tracker2[i].ToString("f1")+" FT PULLOFF";
+				results1.text = pulloff_results[i].ToString("f1")+" FT PULLOFF";
 			}
 			
 			else if(i==1){
 				
-				if(tracker2[i]==pull_distance){
+				if(pulloff_results[i]==pull_distance){
 					results2.color = Color.blue;
 					results2.effectColor = Color.white;
 				}
@@ -745,12 +743,12 @@ public class Controller:MonoBehaviour{
 					results2.effectColor = Color.black;
 				}
 				
-				results2.text = tracker2[i].ToString("f1")+" FT PULLOFF";
+				results2.text = pulloff_results[i].ToString("f1")+" FT PULLOFF";
 			}
 			
 			else if(i==2){
 				
-				if(tracker2[i]==pull_distance){
+				if(pulloff_results[i]==pull_distance){
 					results3.color = Color.blue;
 					results3.effectColor = Color.white;
 				}
@@ -760,12 +758,12 @@ public class Controller:MonoBehaviour{
 					results3.effectColor = Color.black;
 				}
 				
-				results3.text = tracker2[i].ToString("f1")+" FT PULLOFF";
+				results3.text = pulloff_results[i].ToString("f1")+" FT PULLOFF";
 			}
 			
 			else if(i==3){
 				
-				if(tracker2[i]==pull_distance){
+				if(pulloff_results[i]==pull_distance){
 					results4.color = Color.blue;
 					results4.effectColor =Color.white;
 				}
@@ -775,12 +773,12 @@ public class Controller:MonoBehaviour{
 					results4.effectColor = Color.black;
 				}
 				
-				results4.text = tracker2[i].ToString("f1")+" FT PULLOFF";
+				results4.text = pulloff_results[i].ToString("f1")+" FT PULLOFF";
 			}
 			
 			else if(i==4){
 				
-				if(tracker2[i]==pull_distance){
+				if(pulloff_results[i]==pull_distance){
 					results5.color = Color.blue;
 					results5.effectColor =Color.white;
 				}
@@ -790,12 +788,12 @@ public class Controller:MonoBehaviour{
 					results5.effectColor = Color.black;
 				}
 				
-				results5.text = tracker2[i].ToString("f1")+" FT PULLOFF";
+				results5.text = pulloff_results[i].ToString("f1")+" FT PULLOFF";
 			}
 			
 			else if(i==5){
 				
-				if(tracker2[i]==pull_distance){
+				if(pulloff_results[i]==pull_distance){
 					results6.color = Color.blue;
 					results6.effectColor =Color.white;
 				}
@@ -805,19 +803,19 @@ public class Controller:MonoBehaviour{
 					results6.effectColor = Color.black;
 				}
 				
-				results6.text = tracker2[i].ToString("f1")+" FT PULLOFF";
+				results6.text = pulloff_results[i].ToString("f1")+" FT PULLOFF";
 			}
 			
-			if(tracker2[i]==pull_distance){
+			if(pulloff_results[i]==pull_distance){
 				result_number = i+1;
 			}
 		}
 		
-		for(int i=0;i<tracker.Count;i++){
+		for(int i=0;i<place_results.Count;i++){
 			
-			if(i==-tracker2.Count){
+			if(i==-pulloff_results.Count){
 				
-				if(tracker[i]==pull_distance){
+				if(place_results[i]==pull_distance){
 					results1.color = Color.blue;
 					results1.effectColor =Color.white;
 				}
@@ -827,12 +825,12 @@ public class Controller:MonoBehaviour{
 					results1.effectColor = Color.black;
 				}
 				
-				results1.text = tracker[i].ToString("f1")+" FT";
+				results1.text = place_results[i].ToString("f1")+" FT";
 			}
 			
-			else if(i==1-tracker2.Count){
+			else if(i==1-pulloff_results.Count){
 				
-				if(tracker[i]==pull_distance){
+				if(place_results[i]==pull_distance){
 					results2.color = Color.blue;
 					results2.effectColor =Color.white;
 				}
@@ -842,12 +840,12 @@ public class Controller:MonoBehaviour{
 					results2.effectColor = Color.black;
 				}
 				
-				results2.text = tracker[i].ToString("f1")+" FT";
+				results2.text = place_results[i].ToString("f1")+" FT";
 			}
 			
-			else if(i==2-tracker2.Count){
+			else if(i==2-pulloff_results.Count){
 				
-				if(tracker[i]==pull_distance){
+				if(place_results[i]==pull_distance){
 					results3.color = Color.blue;
 					results3.effectColor =Color.white;
 				}
@@ -857,12 +855,12 @@ public class Controller:MonoBehaviour{
 					results3.effectColor = Color.black;
 				}
 				
-				results3.text = tracker[i].ToString("f1")+" FT";
+				results3.text = place_results[i].ToString("f1")+" FT";
 			}
 			
-			else if(i==3-tracker2.Count){
+			else if(i==3-pulloff_results.Count){
 				
-				if(tracker[i]==pull_distance){
+				if(place_results[i]==pull_distance){
 					results4.color = Color.blue;
 					results4.effectColor =Color.white;
 				}
@@ -872,12 +870,12 @@ public class Controller:MonoBehaviour{
 					results4.effectColor = Color.black;
 				}
 				
-				results4.text = tracker[i].ToString("f1")+" FT";
+				results4.text = place_results[i].ToString("f1")+" FT";
 			}
 			
-			else if(i==4-tracker2.Count){
+			else if(i==4-pulloff_results.Count){
 				
-				if(tracker[i]==pull_distance){
+				if(place_results[i]==pull_distance){
 					results5.color = Color.blue;
 					results5.effectColor =Color.white;
 				}
@@ -887,12 +885,12 @@ public class Controller:MonoBehaviour{
 					results5.effectColor = Color.black;
 				}
 				
-				results5.text = tracker[i].ToString("f1")+" FT";
+				results5.text = place_results[i].ToString("f1")+" FT";
 			}
 			
-			else if(i==5-tracker2.Count){
+			else if(i==5-pulloff_results.Count){
 				
-				if(tracker[i]==pull_distance){
+				if(place_results[i]==pull_distance){
 					results6.color = Color.blue;
 					results6.effectColor =Color.white;
 				}
@@ -902,19 +900,19 @@ public class Controller:MonoBehaviour{
 					results6.effectColor = Color.black;
 				}
 				
-				results6.text = tracker[i].ToString("f1")+" FT";
+				results6.text = place_results[i].ToString("f1")+" FT";
 			}
 			
-			if(tracker[i]==pull_distance){
-				result_number = i+tracker2.Count+1;
+			if(place_results[i]==pull_distance){
+				result_number = i+pulloff_results.Count+1;
 			}
 		}
 		
-		if(!pulloff_round && (pull_distance>=300f) && tracker2.Count > 1){
+		if(!pulloff_round && (pull_distance>=300f) && pulloff_results.Count > 1){
 			
 			pulloff_round = true;
 			sc.pulloff_round = true;
-			sc.place_results = tracker;
+			sc.place_results = place_results;
 			
 			pulloff_button.SetActive(true);
 			pull_again_button.SetActive(false);
