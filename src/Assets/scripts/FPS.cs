@@ -21,12 +21,12 @@ public class FPS : MonoBehaviour {
 	void Update () {
         timeleft -= Time.deltaTime;
         
-		accum += (Time.timeScale*1.0f)/Time.deltaTime;
+		accum += Time.timeScale/Time.deltaTime;
         ++frames;
             // Interval ended - update GUI text and start new interval
         if( timeleft <= 0.0 )
         {
-            label.text = string.Empty + (1.0f/controller.real_deltatime).ToString("f0") + "/(" + (accum/frames).ToString("f0") + ")FPS@(" + Screen.height+")"+Input.acceleration.x.ToString("f3");
+            label.text = (1.0f/controller.real_deltatime).ToString("f0") + "/(" + (accum/frames).ToString("f0") + ")FPS@(" + Screen.height+")"+Input.acceleration.x.ToString("f3");
             timeleft = updateInterval;
             accum = 0.0f;
             frames = 0;

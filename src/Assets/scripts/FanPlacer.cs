@@ -22,7 +22,7 @@ public class FanPlacer : MonoBehaviour {
 			for(int i = 0; i<num_per_row; i++){
 				
 				if(Random.Range(0.0f,100.0f)<placement_chance){
-					GameObject temp_fan = (GameObject)Instantiate(fans[Random.Range(0, fans.Length)]);
+					GameObject temp_fan = Instantiate(fans[Random.Range(0, fans.Length)]);
 					temp_fan.transform.SetParent(transform.parent,true);
 					temp_fan.transform.localPosition = transform.localPosition;
 					temp_fan.transform.localRotation = Quaternion.identity;

@@ -82,7 +82,7 @@ public class GarageController : MonoBehaviour
         Debug.Log (height);
         if (height > 1081) {
             quality_level = 2;
-            Screen.SetResolution ((int)((1080.0f / (float)height) * width), (int)((1080.0f / (float)height) * height), true);
+            Screen.SetResolution ((int)((1080.0f / height) * width), (int)((1080.0f / height) * height), true);
         } else if (height < 721) {
             quality_level = 0;
         }
@@ -211,8 +211,6 @@ public class GarageController : MonoBehaviour
             chosen_class = sc.vehicle_classes [chosen_vehicle];
         }
         if (price <= player_money) {
-            VehicleStats vehicle_stats = GetVehicleStats (chosen_vehicle);
-            vehicle_stats = vs;
             player_money -= price;
             return true;
         }
@@ -276,21 +274,21 @@ public class GarageController : MonoBehaviour
             string name = vs.name;
             PlayerPrefs.SetInt (name + ":is_owned", Convert.ToInt32(vs.is_owned));
 
-            PlayerPrefs.SetInt (name + ":engine_level_1", Convert.ToInt32(vs.engine_level_1));
-            PlayerPrefs.SetInt (name + ":engine_level_2", Convert.ToInt32(vs.engine_level_2));
-            PlayerPrefs.SetInt (name + ":engine_level_3", Convert.ToInt32(vs.engine_level_3));
+            PlayerPrefs.SetInt (name + ":engine_level_1", vs.engine_level_1);
+            PlayerPrefs.SetInt (name + ":engine_level_2", vs.engine_level_2);
+            PlayerPrefs.SetInt (name + ":engine_level_3", vs.engine_level_3);
 
-            PlayerPrefs.SetInt (name + ":fi_level_1", Convert.ToInt32(vs.fi_level_1));
-            PlayerPrefs.SetInt (name + ":fi_level_2", Convert.ToInt32(vs.fi_level_2));
-            PlayerPrefs.SetInt (name + ":fi_level_3", Convert.ToInt32(vs.fi_level_3));
+            PlayerPrefs.SetInt (name + ":fi_level_1", vs.fi_level_1);
+            PlayerPrefs.SetInt (name + ":fi_level_2", vs.fi_level_2);
+            PlayerPrefs.SetInt (name + ":fi_level_3", vs.fi_level_3);
 
-            PlayerPrefs.SetInt (name + ":fuel_system_level_1", Convert.ToInt32(vs.fuel_system_level_1));
-            PlayerPrefs.SetInt (name + ":fuel_system_level_2", Convert.ToInt32(vs.fuel_system_level_2));
-            PlayerPrefs.SetInt (name + ":fuel_system_level_3", Convert.ToInt32(vs.fuel_system_level_3));
+            PlayerPrefs.SetInt (name + ":fuel_system_level_1", vs.fuel_system_level_1);
+            PlayerPrefs.SetInt (name + ":fuel_system_level_2", vs.fuel_system_level_2);
+            PlayerPrefs.SetInt (name + ":fuel_system_level_3", vs.fuel_system_level_3);
 
-            PlayerPrefs.SetInt (name + ":other_level_1", Convert.ToInt32(vs.other_level_1));
-            PlayerPrefs.SetInt (name + ":other_level_2", Convert.ToInt32(vs.other_level_2));
-            PlayerPrefs.SetInt (name + ":other_level_3", Convert.ToInt32(vs.other_level_3));
+            PlayerPrefs.SetInt (name + ":other_level_1", vs.other_level_1);
+            PlayerPrefs.SetInt (name + ":other_level_2", vs.other_level_2);
+            PlayerPrefs.SetInt (name + ":other_level_3", vs.other_level_3);
         }
 
         PlayerPrefs.Save ();

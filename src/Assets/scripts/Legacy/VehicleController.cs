@@ -64,7 +64,7 @@ public class VehicleController : MonoBehaviour
         if(driver)
             driver.localPosition = new Vector3(Mathf.Lerp(driver.localPosition.x, driver_orig_location.x + UnityEngine.Random.Range(-0.01f, 0.01f) * Mathf.Clamp01(dt.velo / 10f), 0.5f),
                 driver_orig_location.y,
-                (Mathf.Lerp(driver.localPosition.z, driver_orig_location.z + UnityEngine.Random.Range(-0.01f, 0.01f) * Mathf.Clamp01(dt.velo / 10f), 0.5f))
+                Mathf.Lerp(driver.localPosition.z, driver_orig_location.z + UnityEngine.Random.Range(-0.01f, 0.01f) * Mathf.Clamp01(dt.velo / 10f), 0.5f)
                 );
 
         
