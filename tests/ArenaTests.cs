@@ -12,7 +12,7 @@ public class ArenaTests : Fresh
     static UILabel[] Results { get { return new [] { controller.results1, controller.results2, controller.results3, controller.results4, controller.results5, controller.results6 }; } }
 
     [Fact]
-    public void A1_TheArenaIsSetUpForTheChosenPull ()
+    public void TheArenaIsSetUpForTheChosenPull ()
     {
         PullFromGarage (m => m.SelectNational ());
         Assert.Equal ("garden_blue", controller.vehicle.name);
@@ -29,7 +29,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A2_TheDebugArenaPullsItsOwnGardenTractorOnFullGrip ()
+    public void TheDebugArenaPullsItsOwnGardenTractorOnFullGrip ()
     {
         Open (true);
         Assert.Same (GameObject.FindWithTag ("Vehicle"), controller.vehicle);
@@ -41,7 +41,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A3_PullButtonSetsTheGripAndShowsTheVehiclesCamera ()
+    public void PullButtonSetsTheGripAndShowsTheVehiclesCamera ()
     {
         PullFromGarage (m => m.SelectCounty ());
         controller.psi.value = controller.optimal_psi;
@@ -78,7 +78,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A4_APullGoesFromIdleToFinishedWhenTheThrottleIsLetOff ()
+    public void APullGoesFromIdleToFinishedWhenTheThrottleIsLetOff ()
     {
         Open (true);
         controller.PullButton ();
@@ -153,7 +153,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A5_ResultsPlaceSixPullersPayAndScoreThePlayer ()
+    public void ResultsPlaceSixPullersPayAndScoreThePlayer ()
     {
         PlayerPrefs.SetString ("challenge_ids", "4");
         PlayerPrefs.SetString ("challenge_4", "Garden|County|120");
@@ -236,7 +236,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A6_AfterThePullTheArenaReloadsOrTheGarageOpens ()
+    public void AfterThePullTheArenaReloadsOrTheGarageOpens ()
     {
         Open (true);
         Controller first = controller;
@@ -255,7 +255,7 @@ public class ArenaTests : Fresh
     [InlineData (0)]
     [InlineData (1)]
     [InlineData (2)]
-    public void A7_CamerasCycleAndGetTheQualitysPostProcessing (int quality)
+    public void CamerasCycleAndGetTheQualitysPostProcessing (int quality)
     {
         PlayerPrefs.SetInt ("quality_level", quality);
         Open (true);
@@ -271,7 +271,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A8_SubmitChallengeOpensThePageWithTheCodedIdAndThePull ()
+    public void SubmitChallengeOpensThePageWithTheCodedIdAndThePull ()
     {
         Open (true);
         sc.competition_class = "Super Farm";
@@ -283,7 +283,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A9_ExhaustDirtAndNeedlesFollowTheEngine ()
+    public void ExhaustDirtAndNeedlesFollowTheEngine ()
     {
         Open (true);
         controller.PullButton ();
@@ -299,7 +299,7 @@ public class ArenaTests : Fresh
     }
 
     [Fact]
-    public void A10_FansFillTheStandsByQualityTheWheelTurnsAndTheFrameRateShows ()
+    public void FansFillTheStandsByQualityTheWheelTurnsAndTheFrameRateShows ()
     {
         int[] fans = new int[3];
         foreach (int quality in new [] { 0, 2 }) {

@@ -7,7 +7,7 @@ using Xunit;
 public class GarageTests : Fresh
 {
     [Fact]
-    public void G1_OpeningTheGarageLoadsTheSavedGame ()
+    public void OpeningTheGarageLoadsTheSavedGame ()
     {
         Saved (1234, "garden_blue");
         PlayerPrefs.SetInt ("garden_blue:engine_level_1", 3);
@@ -39,7 +39,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G2_AClassMarksTheVehiclesStillToBuy ()
+    public void AClassMarksTheVehiclesStillToBuy ()
     {
         Saved (50000, "garden_red");
         Open ();
@@ -51,7 +51,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G3_AVehicleShowsItsNamePriceAndPanel ()
+    public void AVehicleShowsItsNamePriceAndPanel ()
     {
         Open ();
         gmc.SelectVehiclegarden_blue ();
@@ -63,7 +63,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G4_BuyingAVehicleIsPaidAndSaved ()
+    public void BuyingAVehicleIsPaidAndSaved ()
     {
         Open ();
         gmc.SelectClassGardenTractor ();
@@ -94,7 +94,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G5_SellingAVehicleGivesItsPriceBack ()
+    public void SellingAVehicleGivesItsPriceBack ()
     {
         Saved (1000, "IH1066");
         Open ();
@@ -107,7 +107,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G6_AnUpgradeIsPaidShownAndSaved ()
+    public void AnUpgradeIsPaidShownAndSaved ()
     {
         Saved (50000, "garden_blue");
         Open ();
@@ -159,7 +159,7 @@ public class GarageTests : Fresh
     static GameObject Part (string field) { return (GameObject)typeof (GarageMenuController).GetField (field).GetValue (gmc); }
 
     [Fact]
-    public void G7_LevelsShowThePointsStillNeeded ()
+    public void LevelsShowThePointsStillNeeded ()
     {
         Saved (50000);
         PlayerPrefs.SetInt ("Garden_points", 60);
@@ -174,7 +174,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G8_GoingPullingHandsThePullToTheArena ()
+    public void GoingPullingHandsThePullToTheArena ()
     {
         Saved (50000, "garden_blue");
         PlayerPrefs.SetInt ("garden_blue:engine_level_2", 2);
@@ -207,7 +207,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G9_OptionsAreAppliedAndSaved ()
+    public void OptionsAreAppliedAndSaved ()
     {
         Open ();
         gmc.music_slider.value = 0.3f;
@@ -223,7 +223,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G10_BuyingMoneyAddsOnlyWhatTheStorePaid ()
+    public void BuyingMoneyAddsOnlyWhatTheStorePaid ()
     {
         Open ();
         gmc.Buy50k ();
@@ -236,7 +236,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G11_LinksOpenTheSiteOrTheStoreOfThePlatform ()
+    public void LinksOpenTheSiteOrTheStoreOfThePlatform ()
     {
         Open ();
         gmc.WebsiteButton ();
@@ -254,7 +254,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G12_RanksComeFromTheServerAndShowInTheTable ()
+    public void RanksComeFromTheServerAndShowInTheTable ()
     {
         Saved (50000);
         PlayerPrefs.SetInt ("Garden_points", 30);
@@ -272,7 +272,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G13_ChallengesAreReceivedAndStaleCompletionsDropped ()
+    public void ChallengesAreReceivedAndStaleCompletionsDropped ()
     {
         Saved (50000);
         PlayerPrefs.SetString ("challenge_completed_ids", "2|9|19");
@@ -289,7 +289,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G14_ACloudBackupRestoresMoneyPointsAndVehicles ()
+    public void ACloudBackupRestoresMoneyPointsAndVehicles ()
     {
         Saved (7000, "JD3650");
         PlayerPrefs.SetInt ("Super Farm_points", 80);
@@ -324,7 +324,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G15_GameNewsKeepsTheHuntingUsaAddress ()
+    public void GameNewsKeepsTheHuntingUsaAddress ()
     {
         Open ();
         Assert.Equal ("http://www.game-studio.example/huntingusa", gc.huntingusa_url);
@@ -334,7 +334,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G16_TheExpansionFileIsFoundInItsFolder ()
+    public void TheExpansionFileIsFoundInItsFolder ()
     {
         string folder = Directory.CreateTempSubdirectory ().FullName;
         Open ();
@@ -351,7 +351,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G17_QuitEndsTheGame ()
+    public void QuitEndsTheGame ()
     {
         Open ();
         gc.Quit ();
@@ -359,7 +359,7 @@ public class GarageTests : Fresh
     }
 
     [Fact]
-    public void G18_BackFromTheArenaThePulledVehicleIsSelected ()
+    public void BackFromTheArenaThePulledVehicleIsSelected ()
     {
         PullFromGarage (m => m.SelectCounty ());
         SceneController pulled = sc;
